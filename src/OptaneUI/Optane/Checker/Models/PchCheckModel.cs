@@ -1,0 +1,33 @@
+using Localization.Languages;
+using StorageManager;
+using StorageModel;
+using Utils.Enums;
+
+namespace OptaneUI.Optane.Checker.Models
+{
+    /// <summary>
+    /// Checks the chipset support flag; the internal constructor accepts other manager instances.
+    /// </summary>
+    public class PchCheckModel : SupportFlagCheckModel
+    {
+        public override string FailedMessage => Resources.PCH_CHECK_FAILED_MESSAGE;
+        /// <summary>
+        /// The suggestion text takes the product page as its single format argument.
+        /// </summary>
+        public override string Suggestion => string.Format(Resources.PCH_CHECK_SUGGESTION, Resources.INTEL_OPTANE_MEMORY_PAGE);
+
+        /// <summary>
+        /// Selects which support flag the base class reads to decide pass or fail.
+        /// </summary>
+        protected override OptaneSupportFlag CheckerOptaneSupportFlag => OptaneSupportFlag.Pch;
+
+        internal PchCheckModel(IMiddlewareManager middlewareManager, ISystemDataManager systemDataManager)
+            : base(middlewareManager, systemDataManager)
+        {
+        }
+
+        public PchCheckModel() : this(MiddlewareManager.Instance, SystemDataManager.Instance)
+        {
+        }
+    }
+}
