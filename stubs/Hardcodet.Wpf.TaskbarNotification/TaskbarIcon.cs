@@ -1,0 +1,14 @@
+// Stand-in for the tray icon library's names, handing on to H.NotifyIcon.Wpf: see README.md, Stand-ins.
+namespace Hardcodet.Wpf.TaskbarNotification
+{
+    /// <summary>
+    /// A tray icon that shows in the tray as soon as it is made, also when it is a resource.
+    /// </summary>
+    public class TaskbarIcon : H.NotifyIcon.TaskbarIcon
+    {
+        public TaskbarIcon()
+        {
+            ForceCreate(false);
+        }
+    }
+}
