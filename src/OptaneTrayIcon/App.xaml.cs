@@ -52,7 +52,7 @@ namespace OptaneTrayIcon
 
             _notifyIcon = (TaskbarIcon)FindResource("notifyIcon");
 
-            var notifier = new OptaneUI.Balloons.BalloonUserNotifier(_notifyIcon);
+            var notifier = new OptaneUI.Balloons.BalloonUserNotifier();
 
             await startupMgr.Start(
                 OptaneTrayIcon.Properties.Settings.Default.UseMockStorageDataProvider,

@@ -77,7 +77,7 @@ namespace OptaneTrayIcon
         private const string UI_AUTOSTART_REGVALUE_NAME = "OptaneMemoryUI";
 
         private AppStartType _startType = AppStartType.Standard;
-        private readonly NDesk.Options.OptionSet _optionSet;
+        private readonly Mono.Options.OptionSet _optionSet;
 
         #endregion
 
@@ -102,7 +102,7 @@ namespace OptaneTrayIcon
 
             // The option callbacks change _startType while parsing; if both -f and -t are given,
             // the one parsed last wins.
-            _optionSet = new NDesk.Options.OptionSet() {
+            _optionSet = new Mono.Options.OptionSet() {
                 { "f|firstUse", "Opens OptaneUI with option to enable Optane.", v => _startType = AppStartType.FirstUse },
                 { "t|onTray", "Opens OptaneUI hidden in tray.", v => _startType = AppStartType.InTray }
             };

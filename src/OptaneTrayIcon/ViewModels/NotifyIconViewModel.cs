@@ -126,6 +126,7 @@ namespace OptaneTrayIcon.ViewModels
             switch (e.NewStatus)
             {
                 case OptaneStatusEnum.Disabled:
+                case OptaneStatusEnum.UserAction:
                 case OptaneStatusEnum.Enabled:
                 case OptaneStatusEnum.DriverUpdateRequired:
                 case OptaneStatusEnum.SystemException:
@@ -158,14 +159,15 @@ namespace OptaneTrayIcon.ViewModels
                 case OptaneStatusEnum.InProgressDisable:
                     return Resources.OPTANE_MESSAGE_DISABLING_COMPLETED;
                 case OptaneStatusEnum.Disabled:
+                case OptaneStatusEnum.UserAction:
                     return Resources.STATUS_DISABLED_INFORMATION;
                 case OptaneStatusEnum.InProgressEnable:
                     return Resources.OPTANE_MESSAGE_ENABLING_COMPLETED;
                 case OptaneStatusEnum.Enabled:
                     // Falls back to a generic drive name when the system disk is not yet known.
                     return string.Format(Resources.STATUS_ENABLED_INFORMATION,
-                                         (_optaneModel.SystemDisk != null
-                                              ? _optaneModel.SystemDisk.ModelName
+                                         (_optaneModel.SlowDisk != null
+                                              ? _optaneModel.SlowDisk.ModelName
                                               : Resources.DRIVE_UNKNOWN_NAME_WITH_SYSTEM));
                 case OptaneStatusEnum.Initializing:
                     return Resources.INITIALIZING_OPERATION;

@@ -17,6 +17,11 @@ namespace OptaneUI.Balloons
 
         public event EventHandler UserClicked;
 
+        /// <summary>
+        /// No balloon is shown while this is false.
+        /// </summary>
+        public bool ShowNotifications { get; set; }
+
         public BalloonUserNotifier()
         {
             // The handler is never removed, so the singleton keeps this notifier alive and
@@ -34,6 +39,11 @@ namespace OptaneUI.Balloons
 
         private void StatusChanged(object sender, OptaneStatusChangedEventArgs e)
         {
+            if (!ShowNotifications)
+            {
+                return;
+            }
+
             WpfResources.Utils.RelayCommand closeBalloonCommand = new WpfResources.Utils.RelayCommand(CloseBalloon);
             BalloonViewModel viewModel;
 
@@ -56,7 +66,7 @@ namespace OptaneUI.Balloons
                         IsErrorIconVisible = false
                     };
                     break;
-                case Utils.Enums.OptaneStatusEnum.OutstandingOperation:
+                case Utils.Enums.OptaneStatusEnum.RestartRequired:
                     if (e.NewStatus.Equals(e.OldStatus))
                     {
                         return;
@@ -73,7 +83,7 @@ namespace OptaneUI.Balloons
 	                break;
                 // Error states have no equality check, so every report of them raises a fresh
                 // balloon.
-                case Utils.Enums.OptaneStatusEnum.FatalError:
+                case Utils.Enums.OptaneStatusEnum.FatalException:
 	                viewModel = new BalloonViewModel
 	                {
 		                CloseBalloonCommand = closeBalloonCommand,
@@ -83,7 +93,7 @@ namespace OptaneUI.Balloons
 		                IsErrorIconVisible = true
 	                };
 					break;
-				case Utils.Enums.OptaneStatusEnum.UnknownError:
+				case Utils.Enums.OptaneStatusEnum.SystemException:
 		            viewModel = new BalloonViewModel
 		            {
 			            CloseBalloonCommand = closeBalloonCommand,

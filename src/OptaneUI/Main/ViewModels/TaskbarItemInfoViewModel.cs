@@ -24,7 +24,7 @@ namespace OptaneUI.Main.ViewModels
 
             // Error takes precedence, and no running process clears the bar even if the process
             // flag says indeterminate.
-            if (args.NewStatus == OptaneStatusEnum.Error)
+            if (args.NewStatus == OptaneStatusEnum.FatalException)
             {
                 ProgressState = TaskbarItemProgressState.Error;
             }

@@ -1,5 +1,5 @@
 using OptaneUI.Optane.Models;
-using OptaneUI.Utils;
+using Utils;
 
 namespace OptaneUI.Optane.ViewModels
 {

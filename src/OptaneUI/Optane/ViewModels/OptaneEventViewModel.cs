@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using OptaneUI.Optane.Models;
-using OptaneUI.Utils;
-using OptaneUI.Utils.Registries;
+using Utils;
+using Utils.Registries;
 using WpfResources.Utils;
 
 namespace OptaneUI.Optane.ViewModels
@@ -25,7 +25,7 @@ namespace OptaneUI.Optane.ViewModels
             // Disabled.
             Model.Status = Model.OptaneVolume.IsOptaneEnabled
                 ? Model.OptaneVolume.GetCorrectEnabledStatus()
-                : Enums.OptaneStatusEnum.Disabled;
+                : Utils.Enums.OptaneStatusEnum.Disabled;
         }
 
         public ICommand CloseErrorCommand { get; private set; }

@@ -1,5 +1,5 @@
 using log4net;
-using OptaneUI.Utils.Logging;
+using Utils.Logging;
 using System;
 using System.Diagnostics;
 using System.Threading;

@@ -1,8 +1,8 @@
 using Localization.Languages;
 using OptaneUI.Optane.Models;
-using OptaneUI.Utils;
-using OptaneUI.Utils.Logging;
-using OptaneUI.Utils.Registries;
+using Utils;
+using Utils.Logging;
+using Utils.Registries;
 
 namespace OptaneUI.Optane.ViewModels
 {

@@ -1,4 +1,3 @@
-using OptaneUI.Configuration;
 using System.Windows;
 using System.Windows.Controls;
 using OptaneUI.BaseClasses;

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using Intel.Optane.Pinning;
 using Microsoft.Win32;
 using OptaneUI.BaseClasses;
-using OptaneUI.Utils.Logging;
+using Utils.Logging;
 using WpfResources.Utils;
 using Resources = Localization.Languages.Resources;
 

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using OptaneUI.Optane.Checker.Models.Interfaces;
 using OptaneUI.Optane.Models;
@@ -14,13 +14,12 @@ namespace OptaneUI.Optane.Checker.ViewModels
     {
         public CheckerOptaneViewModel(IOptaneModel model) : base(model)
         {
-            // Wrapped once and materialised with ToList, so checks added to the model later do not
-            // appear here.
-            CheckViewModels = model.CheckerModel.CheckModels
-                .Select(checkModel => new CheckViewModel(checkModel))
-                .ToList();
+            // Wrapped once into the collection that CheckerControl shows, so checks added to the
+            // model later do not appear here.
+            CheckViewModels = new ObservableCollection<CheckViewModel>(model.CheckerModel.CheckModels
+                .Select(checkModel => new CheckViewModel(checkModel)));
         }
 
-        public IEnumerable<CheckViewModel> CheckViewModels { get; }
+        public ObservableCollection<CheckViewModel> CheckViewModels { get; }
     }
 }

@@ -40,7 +40,8 @@ namespace OptaneUI.Optane.Disabling.ViewModels
         /// <value>
         /// The enabled status.
         /// </value>
-        public string EnabledStatus => Resources.STATUS_ENABLED_INFORMATION;
+        public string EnabledStatus => string.Format(Resources.STATUS_ENABLED_INFORMATION,
+                                                     Model.SlowDisk?.ModelName ?? Resources.DRIVE_UNKNOWN_NAME_WITH_SYSTEM);
 
         /// <summary>
         /// Gets a value indicating whether [show configuration].

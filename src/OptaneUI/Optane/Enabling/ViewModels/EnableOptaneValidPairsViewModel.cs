@@ -13,8 +13,13 @@ namespace OptaneUI.Optane.Enabling.ViewModels
   /// <summary>
   ///   Enable Optane - Pair of Disks Selection View Model.
   /// </summary>
-  public class EnableOptaneValidPairsViewModel : AbstractOptaneViewModel
+  public class EnableOptaneValidPairsViewModel : EnableOptanePairBaseViewModel
   {
+    /// <summary>
+    ///   The Optane model.
+    /// </summary>
+    private IOptaneModel Model { get; }
+
     /// <summary>
     ///   Collection of Disk Pairs.
     /// </summary>
@@ -25,10 +30,13 @@ namespace OptaneUI.Optane.Enabling.ViewModels
     /// <summary>
     ///   Initializes a new instance of the <see cref="EnableOptaneValidPairsViewModel"/> class.
     /// </summary>
+    /// <param name="diskPairCollection"> The container's disk pairs. </param>
     /// <param name="model"> The model. </param>
-    public EnableOptaneValidPairsViewModel(IOptaneModel model)
-      : base(model)
+    public EnableOptaneValidPairsViewModel(ObservableCollection<DiskPair> diskPairCollection, IOptaneModel model)
+      : base(diskPairCollection)
     {
+      this.Model = model;
+
       // The first fill runs before the handlers are attached, so the lists are filled even if the
       // disk set never changes.
       this.RefreshData(this, EventArgs.Empty);

@@ -44,8 +44,8 @@ namespace OptaneUI.Optane.Enabling.ViewModels
     /// </summary>
     private void CancelEnablingHandler()
     {
-      // Cancelling sets the status back to NonOptane; nothing is enabled.
-      this.Model.Status = OptaneStatusEnum.NonOptane;
+      // Cancelling sets the status back to Disabled; nothing is enabled.
+      this.Model.Status = OptaneStatusEnum.Disabled;
     }
 
     /// <summary>
