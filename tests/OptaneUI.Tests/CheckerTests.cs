@@ -7,6 +7,7 @@ using OptaneUI.Optane.Checker.Models.Interfaces;
 using OptaneUI.Optane.Checker.ViewModels;
 using OptaneUI.Optane.ViewModels;
 using StorageManager;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace OptaneUI.Tests
@@ -26,10 +27,10 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void StateWithoutCpuFlagShowsTheCheckerScreenWithTheCpuMessage()
+        public async Task StateWithoutCpuFlagShowsTheCheckerScreenWithTheCpuMessage()
         {
             var system = WithChecks("Os Pch PreOs DataDrive");
-            system.Model.CheckerValidation().Wait();
+            await system.Model.CheckerValidation();
 
             var screen = Assert.IsType<CheckerOptaneViewModel>(new MainOptaneViewModel(system.Model).CurrentViewModel);
             Assert.Equal(CheckStatus.Failed, system.Model.CheckerModel.Status);

@@ -7,6 +7,7 @@ using OptaneUI.Optane.Enabling.ViewModels;
 using OptaneUI.Optane.ViewModels;
 using Utils.Enums;
 using Utils.Errors;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace OptaneUI.Tests
@@ -27,10 +28,10 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void EnablingRunsThroughTheStatusesToRestartAndTheRestartEnables()
+        public async Task EnablingRunsThroughTheStatusesToRestartAndTheRestartEnables()
         {
             var system = new TestSystem();
-            system.Model.CheckerValidation().Wait();
+            await system.Model.CheckerValidation();
             Assert.Equal(OptaneStatusEnum.Disabled, system.Model.Status);
             var statuses = RecordStatuses(system);
 
@@ -50,7 +51,7 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void EnablingProgressIsReportedInPercent()
+        public async Task EnablingProgressIsReportedInPercent()
         {
             var system = new TestSystem();
             var progress = new List<uint>();
@@ -65,7 +66,7 @@ namespace OptaneUI.Tests
             var screen = new ProgressOptaneViewModel(system.Model, "", true, 2, 3);
 
             system.Model.PrepareEnabling(0, 1);
-            system.Model.EnableOptane().Wait();
+            await system.Model.EnableOptane();
 
             Assert.Equal(Enumerable.Range(0, 11).Select(step => (uint)step * 10), progress);
             Assert.Equal(100u, screen.Progress);
@@ -73,24 +74,24 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void AnOperationTheMiddlewareRefusesEndsInFatalException()
+        public async Task AnOperationTheMiddlewareRefusesEndsInFatalException()
         {
             var system = new TestSystem();
             system.Model.PrepareEnabling(0, 2);
-            system.Model.EnableOptane().Wait();
+            await system.Model.EnableOptane();
             Assert.Equal(OptaneStatusEnum.FatalException, system.Model.Status);
             Assert.Equal(OptaneError.EnableFailed, system.Model.Error);
 
-            system.Model.DisableOptane().Wait();
+            await system.Model.DisableOptane();
             Assert.Equal(OptaneError.DisableFailed, system.Model.Error);
             Assert.IsType<OptaneEventViewModel>(new MainOptaneViewModel(system.Model).CurrentViewModel);
         }
 
         [Fact]
-        public void DisableScreenShowsTheConfigurationAndDisablingWaitsForRestart()
+        public async Task DisableScreenShowsTheConfigurationAndDisablingWaitsForRestart()
         {
             var system = new TestSystem(TestSystem.Enabled);
-            system.Model.CheckerValidation().Wait();
+            await system.Model.CheckerValidation();
             var screen = Assert.IsType<DisableOptaneViewModel>(new MainOptaneViewModel(system.Model).CurrentViewModel);
 
             Assert.True(screen.ShowConfiguration);
@@ -114,7 +115,7 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void CancellingTheWarningGivesDisabledAndClosingAnErrorGivesTheVolumeStatus()
+        public async Task CancellingTheWarningGivesDisabledAndClosingAnErrorGivesTheVolumeStatus()
         {
             var system = new TestSystem();
             system.Model.PrepareEnabling(0, 1);
@@ -126,7 +127,7 @@ namespace OptaneUI.Tests
             new OptaneEventViewModel(enabled.Model).CloseErrorCommand.Execute(null);
             Assert.Equal(OptaneStatusEnum.Enabled, enabled.Model.Status);
 
-            enabled.Model.DisableOptane().Wait();
+            await enabled.Model.DisableOptane();
             enabled.Model.Status = OptaneStatusEnum.SystemException;
             new OptaneEventViewModel(enabled.Model).CloseErrorCommand.Execute(null);
             Assert.Equal(OptaneStatusEnum.RestartRequired, enabled.Model.Status);

@@ -7,6 +7,7 @@ using OptaneUI.Optane.Models;
 using OptaneUI.Pinning.Models;
 using OptaneUI.Pinning.ViewModels;
 using Utils.Enums;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace OptaneUI.Tests
@@ -107,7 +108,7 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void PinningIsAvailableOnlyWhileOptaneIsEnabled()
+        public async Task PinningIsAvailableOnlyWhileOptaneIsEnabled()
         {
             var system = new TestSystem();
             var status = new PinningStatusModel(system.Model, new PinningApi());
@@ -115,22 +116,22 @@ namespace OptaneUI.Tests
             status.AvailabilityChanged += (sender, state) => changes.Add(state);
 
             system.Model.PrepareEnabling(0, 1);
-            system.Model.EnableOptane().Wait();
+            await system.Model.EnableOptane();
             system.Model.Reboot();
 
             Assert.Equal(new[] { PinningAvailabilityState.OperationInProgress, PinningAvailabilityState.OptaneDisabled, PinningAvailabilityState.Active }, changes.ToArray());
         }
 
         [Fact]
-        public void TheBusyIndicatorRefusesASecondAction()
+        public async Task TheBusyIndicatorRefusesASecondAction()
         {
             var busy = new BusyIndicatorViewModel();
             var release = new System.Threading.ManualResetEventSlim();
             var first = busy.RunActionAsync(() => release.Wait());
 
-            Assert.False(busy.RunActionAsync(() => { }).Result);
+            Assert.False(await busy.RunActionAsync(() => { }));
             release.Set();
-            Assert.True(first.Result);
+            Assert.True(await first);
             Assert.True(busy.IsAvailable);
         }
     }

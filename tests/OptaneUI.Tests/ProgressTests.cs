@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using OptaneUI.Optane.ViewModels;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace OptaneUI.Tests
@@ -10,13 +11,13 @@ namespace OptaneUI.Tests
     public class ProgressTests
     {
         [Fact]
-        public void SquaresFillTheGridColumnByColumn()
+        public async Task SquaresFillTheGridColumnByColumn()
         {
             var progress = new OptaneProgressCtrlViewModel(100, 50, 4, 4, 1000);
             var squares = new List<ProgressSquareViewModel>();
             progress.ProgressChanged += (sender, e) => squares.Add((ProgressSquareViewModel)e);
 
-            progress.StartProgress(CancellationToken.None).Wait();
+            await progress.StartProgress(CancellationToken.None);
 
             Assert.Equal(10, progress.MaxSquareSize);
             Assert.Equal(8, progress.NumOfColumns);
@@ -29,7 +30,7 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void CancellingStopsTheSquares()
+        public async Task CancellingStopsTheSquares()
         {
             var progress = new OptaneProgressCtrlViewModel(100, 50, 4, 4, 1000);
             var cancellation = new CancellationTokenSource();
@@ -42,7 +43,7 @@ namespace OptaneUI.Tests
                 }
             };
 
-            progress.StartProgress(cancellation.Token).Wait();
+            await progress.StartProgress(cancellation.Token);
 
             Assert.Equal(5, count);
             Assert.Equal(5.0 / 32, progress.CurrentProgress, 6);

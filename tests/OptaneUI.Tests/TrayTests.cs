@@ -3,6 +3,7 @@ using Localization.Languages;
 using OptaneTrayIcon;
 using OptaneTrayIcon.ViewModels;
 using Utils.Enums;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace OptaneUI.Tests
@@ -10,12 +11,12 @@ namespace OptaneUI.Tests
     public class TrayTests
     {
         [Fact]
-        public void TooltipAndClosingFollowTheStatus()
+        public async Task TooltipAndClosingFollowTheStatus()
         {
             var system = new TestSystem(TestSystem.Enabled);
             var tray = new NotifyIconViewModel(system.Model);
 
-            system.Model.DisableOptane().Wait();
+            await system.Model.DisableOptane();
             Assert.Equal(Resources.RESTART_REQUIRED_MESSAGE, tray.TrayIconToolTipText);
             Assert.True(tray.CanBeClosed);
 
