@@ -75,7 +75,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to This system can&#x27;t use Intel® Optane™ memory.
+        ///   Looks up a localized string similar to This system can&#x27;t use Optane memory.
         /// </summary>
         public static string CHECKER_HEADER {
             get {
@@ -93,7 +93,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The processor does not support Intel® Optane™ memory..
+        ///   Looks up a localized string similar to The processor does not support Optane memory..
         /// </summary>
         public static string CPU_CHECK_FAILED_MESSAGE {
             get {
@@ -120,7 +120,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Disabling Intel® Optane™ memory.
+        ///   Looks up a localized string similar to Disabling Optane memory.
         /// </summary>
         public static string DISABLE_OPERATION {
             get {
@@ -156,7 +156,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enabling Intel® Optane™ memory.
+        ///   Looks up a localized string similar to Enabling Optane memory.
         /// </summary>
         public static string ENABLE_OPERATION {
             get {
@@ -165,7 +165,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enabling clears all data on the Intel® Optane™ memory module. Keep the system powered on until it completes..
+        ///   Looks up a localized string similar to Enabling clears all data on the Optane memory module. Keep the system powered on until it completes..
         /// </summary>
         public static string ENABLE_WARNING {
             get {
@@ -228,7 +228,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory can accelerate this system&#x27;s drive. Enable it now?.
+        ///   Looks up a localized string similar to Optane memory can accelerate this system&#x27;s drive. Enable it now?.
         /// </summary>
         public static string FIRST_USE_MESSAGE {
             get {
@@ -246,7 +246,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory.
+        ///   Looks up a localized string similar to Optane memory.
         /// </summary>
         public static string INTEL_OPTANE {
             get {
@@ -255,7 +255,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to the Intel® Optane™ memory page.
+        ///   Looks up a localized string similar to the Optane memory page.
         /// </summary>
         public static string INTEL_OPTANE_MEMORY_PAGE {
             get {
@@ -282,16 +282,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Minimize.
-        /// </summary>
-        public static string MINIMIZE {
-            get {
-                return ResourceManager.GetString("MINIMIZE", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to No drive can be paired with an Intel® Optane™ memory module..
+        ///   Looks up a localized string similar to No drive can be paired with an Optane memory module..
         /// </summary>
         public static string NO_DISK_PAIR_CHECK_MESSAGE {
             get {
@@ -318,7 +309,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Open Intel® Optane™ Memory.
+        ///   Looks up a localized string similar to Open Optane Memory.
         /// </summary>
         public static string OPEN_OPTANE_UI {
             get {
@@ -336,7 +327,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Disabling Intel® Optane™ memory.
+        ///   Looks up a localized string similar to Disabling Optane memory.
         /// </summary>
         public static string OPTANE_MESSAGE_DISABLING_COMPLETED {
             get {
@@ -345,7 +336,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enabling Intel® Optane™ memory.
+        ///   Looks up a localized string similar to Enabling Optane memory.
         /// </summary>
         public static string OPTANE_MESSAGE_ENABLING_COMPLETED {
             get {
@@ -354,7 +345,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory has encountered an error..
+        ///   Looks up a localized string similar to Optane memory has encountered an error..
         /// </summary>
         public static string OPTANE_MESSAGE_FATAL_ERROR {
             get {
@@ -363,7 +354,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory.
+        ///   Looks up a localized string similar to Optane memory.
         /// </summary>
         public static string OPTANE_TAB_TITLE {
             get {
@@ -372,7 +363,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The operating system does not support Intel® Optane™ memory..
+        ///   Looks up a localized string similar to The operating system does not support Optane memory..
         /// </summary>
         public static string OS_CHECK_FAILED_MESSAGE {
             get {
@@ -408,7 +399,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The chipset does not support Intel® Optane™ memory..
+        ///   Looks up a localized string similar to The chipset does not support Optane memory..
         /// </summary>
         public static string PCH_CHECK_FAILED_MESSAGE {
             get {
@@ -561,7 +552,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The system firmware does not support Intel® Optane™ memory..
+        ///   Looks up a localized string similar to The system firmware does not support Optane memory..
         /// </summary>
         public static string PREOS_CHECK_FAILED_MESSAGE {
             get {
@@ -624,7 +615,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory module:.
+        ///   Looks up a localized string similar to Optane memory module:.
         /// </summary>
         public static string SELECT_OPTANE_DRIVE {
             get {
@@ -633,7 +624,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The Intel® Optane™ memory module reported a SMART event..
+        ///   Looks up a localized string similar to The Optane memory module reported a SMART event..
         /// </summary>
         public static string SMART_EVENT_FAST_WARNING {
             get {
@@ -705,7 +696,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory is disabled..
+        ///   Looks up a localized string similar to Optane memory is disabled..
         /// </summary>
         public static string STATUS_DISABLED_INFORMATION {
             get {
@@ -714,7 +705,7 @@ namespace Localization.Languages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Intel® Optane™ memory is accelerating {0}..
+        ///   Looks up a localized string similar to Optane memory is accelerating {0}..
         /// </summary>
         public static string STATUS_ENABLED_INFORMATION {
             get {
