@@ -90,21 +90,21 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
-        public void ApplicationsArePinnedListedAndUnpinned()
+        public async Task ApplicationsArePinnedListedAndUnpinned()
         {
             var api = OptanePinningApiViewModel.GetPinningApiViewModel();
             var application = NewFile("tool.exe", 1);
-            var tab = new OptanePinningAppViewModel();
             api.Api.PinApplication(application);
 
-            tab.RefreshAppsCommand.Execute(null);
-            TestSystem.WaitUntil(() => tab.Applications.Any(app => app.ExePath == application));
-            Assert.False(tab.ApplicationListEmpty);
+            var tab = new OptanePinningAppViewModel();
+            TestSystem.WaitUntil(() => !tab.ApplicationListEmpty && tab.Applications.Any(app => app.ExePath == application));
+            // The refresh clears the selection last, just after it fills the list.
+            await Task.Delay(200);
 
             tab.SelectedApplication = tab.Applications.Single(app => app.ExePath == application);
             tab.UnpinAppCommand.Execute(null);
-            TestSystem.WaitUntil(() => tab.Applications.All(app => app.ExePath != application) && !tab.BusyIndicator.IsBusy);
-            Assert.Null(tab.SelectedApplication);
+            TestSystem.WaitUntil(() => tab.Applications.All(app => app.ExePath != application) && tab.SelectedApplication == null);
+            Assert.DoesNotContain(application, api.Api.GetPinnedApplications().Select(app => app.Path));
         }
 
         [Fact]

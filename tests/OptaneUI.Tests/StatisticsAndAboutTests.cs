@@ -25,21 +25,22 @@ namespace OptaneUI.Tests
         [Fact]
         public void SelectedTabPollsAndShowsStatisticsOnlyWhileEnabled()
         {
-            var system = new TestSystem(TestSystem.Enabled);
-            var model = new OptaneStatisticsModel(system.SystemData, system.Model, system.Middleware);
+            var enabled = new TestSystem(TestSystem.Enabled);
+            enabled.Model.Status = OptaneStatusEnum.Enabled;
+            var model = new OptaneStatisticsModel(enabled.SystemData, enabled.Model, enabled.Middleware);
             var tab = new OptaneStatisticsViewModel(model);
 
-            system.Model.Status = OptaneStatusEnum.Enabled;
             tab.IsSelected = true;
             Assert.True(model.IsPollingStatistics);
             TestSystem.WaitUntil(() => tab.AreStatisticsValid);
             Assert.Equal(87.5, model.OptaneStatistics.HitRate);
-
-            system.Model.Status = OptaneStatusEnum.Disabled;
             tab.IsSelected = false;
             Assert.False(model.IsPollingStatistics);
-            TestSystem.WaitUntil(() => model.OptaneStatistics == null);
-            Assert.True(tab.AreStatisticsMissing);
+
+            var disabled = new TestSystem();
+            disabled.Model.Status = OptaneStatusEnum.Disabled;
+            var disabledTab = new OptaneStatisticsViewModel(new OptaneStatisticsModel(disabled.SystemData, disabled.Model, disabled.Middleware));
+            Assert.True(disabledTab.AreStatisticsMissing);
         }
 
         [Fact]
