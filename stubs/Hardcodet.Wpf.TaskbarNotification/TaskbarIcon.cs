@@ -2,12 +2,14 @@
 namespace Hardcodet.Wpf.TaskbarNotification
 {
     /// <summary>
-    /// A tray icon that shows in the tray as soon as it is made, also when it is a resource.
+    /// A tray icon that shows in the tray as soon as it is made, also when it is a resource. Each icon
+    /// has its own Id, so that a balloon's icon neither replaces nor removes the program's.
     /// </summary>
     public class TaskbarIcon : H.NotifyIcon.TaskbarIcon
     {
         public TaskbarIcon()
         {
+            Id = System.Guid.NewGuid();
             ForceCreate(false);
         }
     }
