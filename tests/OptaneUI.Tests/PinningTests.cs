@@ -38,7 +38,13 @@ namespace OptaneUI.Tests
             var other = Path.GetDirectoryName(NewFile(Path.Combine("other", "c.txt"), 30));
             api.Api.PinFilesDirectories(new[] { first, second, other });
 
+            // Up before any folder is shown, while pinning is unavailable, changes nothing.
+            OptaneModel.Instance.Status = OptaneStatusEnum.Disabled;
             var tab = new OptanePinningFileViewModel(api, null);
+            tab.ParentFolderCommand.Execute(null);
+            Assert.Equal(string.Empty, tab.CurrentFolder);
+
+            OptaneModel.Instance.Status = OptaneStatusEnum.Enabled;
             Assert.Equal(api.OptaneVolumePath.ToUpper(), tab.CurrentFolder);
             foreach (var folder in _folder.Substring(api.OptaneVolumePath.Length).Split(Path.DirectorySeparatorChar))
             {

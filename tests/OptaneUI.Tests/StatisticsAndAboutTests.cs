@@ -34,8 +34,19 @@ namespace OptaneUI.Tests
             Assert.True(model.IsPollingStatistics);
             TestSystem.WaitUntil(() => tab.AreStatisticsValid);
             Assert.Equal(87.5, model.OptaneStatistics.HitRate);
+            Assert.StartsWith(Localization.Languages.Resources.STATISTICS_LAST_MIGRATION, tab.LastMigration);
             tab.IsSelected = false;
             Assert.False(model.IsPollingStatistics);
+
+            // A cache that hasn't migrated yet has only the next migration: no made-up last date.
+            var unmigrated = new TestSystem(state => { TestSystem.Enabled(state); state.Element("Statistics").Attribute("LastMigrationEnd").Remove(); });
+            unmigrated.Model.Status = OptaneStatusEnum.Enabled;
+            var unmigratedTab = new OptaneStatisticsViewModel(new OptaneStatisticsModel(unmigrated.SystemData, unmigrated.Model, unmigrated.Middleware));
+            unmigratedTab.IsSelected = true;
+            TestSystem.WaitUntil(() => unmigratedTab.AreStatisticsValid);
+            unmigratedTab.IsSelected = false;
+            Assert.Equal(string.Empty, unmigratedTab.LastMigration);
+            Assert.StartsWith(Localization.Languages.Resources.STATISTICS_NEXT_MIGRATION, unmigratedTab.NextMigration);
 
             var disabled = new TestSystem();
             disabled.Model.Status = OptaneStatusEnum.Disabled;

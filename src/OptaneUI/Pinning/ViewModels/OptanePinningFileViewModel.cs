@@ -233,8 +233,8 @@ namespace OptaneUI.Pinning.ViewModels
 
             UnpinItemCommand    = new RelayCommand(UnpinCommandHandler);
             RefreshFilesCommand = new RelayCommand(RefreshCommandHandler);
-            // Going up at the root assigns a null parent, which the setter ignores.
-            ParentFolderCommand = new RelayCommand(_ => CurrentDirectoryItem = CurrentDirectoryItem.Parent);
+            // Going up at the root, or with no folder shown, assigns null, which the setter ignores.
+            ParentFolderCommand = new RelayCommand(_ => CurrentDirectoryItem = CurrentDirectoryItem?.Parent);
             PinFilesCommand     = new RelayCommand(PinFilesCommandHandler);
             PinFolderCommand    = new RelayCommand(PinFoldersCommandHandler);
 

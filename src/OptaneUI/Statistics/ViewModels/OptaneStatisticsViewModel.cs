@@ -43,8 +43,13 @@ namespace OptaneUI.Statistics.ViewModels
 
         public string HitRate => $"{Resources.STATISTICS_HIT_RATE}: {_model.OptaneStatistics?.HitRate:0.#} %";
 
-        public string LastMigration => $"{Resources.STATISTICS_LAST_MIGRATION}: {_model.OptaneStatistics?.LastMigrationStart:G} - {_model.OptaneStatistics?.LastMigrationEnd:G}";
+        // A migration that the statistics mark not valid has no date to show.
+        public string LastMigration => _model.OptaneStatistics?.IsLastMigrationValid == true
+            ? $"{Resources.STATISTICS_LAST_MIGRATION}: {_model.OptaneStatistics.LastMigrationStart:G} - {_model.OptaneStatistics.LastMigrationEnd:G}"
+            : string.Empty;
 
-        public string NextMigration => $"{Resources.STATISTICS_NEXT_MIGRATION}: {_model.OptaneStatistics?.MigrationStart:G}";
+        public string NextMigration => _model.OptaneStatistics?.IsNextMigrationValid == true
+            ? $"{Resources.STATISTICS_NEXT_MIGRATION}: {_model.OptaneStatistics.MigrationStart:G}"
+            : string.Empty;
     }
 }
