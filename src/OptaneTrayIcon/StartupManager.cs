@@ -266,8 +266,8 @@ namespace OptaneTrayIcon
             {
                 // Opens the 64-bit registry view so a 32-bit process writes the same Run key as a
                 // 64-bit one; writing HKLM needs admin rights.
-                var key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64)
-                                   .OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
+                using var baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+                using var key = baseKey.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
                 if (key == null)
                 {
                     throw new Exception(@"Failed to open registry Key " + @"Software\Microsoft\Windows\CurrentVersion\Run");

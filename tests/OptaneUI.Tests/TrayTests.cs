@@ -29,6 +29,10 @@ namespace OptaneUI.Tests
             Assert.Equal(Resources.STATUS_DISABLED_INFORMATION, tray.TrayIconToolTipText);
             Assert.True(tray.CanBeClosed);
 
+            system.Model.Status = OptaneStatusEnum.DriverUpdateRequired;
+            Assert.Equal(Resources.DRIVER_UPDATE_REQUIRED_MESSAGE, tray.TrayIconToolTipText);
+            Assert.True(tray.CanBeClosed);
+
             system.Model.Reboot();
             system.Model.Status = OptaneStatusEnum.Enabled;
             Assert.Equal(string.Format(Resources.STATUS_ENABLED_INFORMATION, Resources.DRIVE_UNKNOWN_NAME_WITH_SYSTEM), tray.TrayIconToolTipText);

@@ -138,6 +138,15 @@ namespace Localization.Languages {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to A driver update is required.
+        /// </summary>
+        public static string DRIVER_UPDATE_REQUIRED_MESSAGE {
+            get {
+                return ResourceManager.GetString("DRIVER_UPDATE_REQUIRED_MESSAGE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to the system drive.
         /// </summary>
         public static string DRIVE_UNKNOWN_NAME_WITH_SYSTEM {

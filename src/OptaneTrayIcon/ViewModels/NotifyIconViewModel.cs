@@ -182,6 +182,10 @@ namespace OptaneTrayIcon.ViewModels
                 case OptaneStatusEnum.FatalException:
                 case OptaneStatusEnum.SystemException:
                     return Resources.OPTANE_MESSAGE_FATAL_ERROR;
+                case OptaneStatusEnum.DriverUpdateRequired:
+                    return Resources.DRIVER_UPDATE_REQUIRED_MESSAGE;
+                case OptaneStatusEnum.NotSupported:
+                    return Resources.CHECKER_HEADER;
             }
             // Any status without a message throws from inside the StatusChanged handler.
             throw new ArgumentOutOfRangeException();
