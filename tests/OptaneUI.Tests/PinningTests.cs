@@ -83,6 +83,40 @@ namespace OptaneUI.Tests
             Assert.Equal(100, finder.ProgressOfRefresh);
             Assert.False(finder.InProgress);
             Assert.Equal(progress.Select(e => e.Progress).OrderBy(p => p), progress.Select(e => e.Progress));
+
+            // A second refresh starts its progress over.
+            progress.Clear();
+            finder.Refresh(api.GetPinnedFilesDirectories(), api.OptaneVolumePath);
+            finder.WaitForRefresh();
+            Assert.Contains(progress, e => e.Progress > 0 && e.Progress < 100);
+        }
+
+        private class ListingThatFailsAfterOneFile : IPinnedFilesCollection
+        {
+            public string File;
+            public int EstimatedCount => 2;
+            public IEnumerator<PinFile> GetEnumerator()
+            {
+                yield return new PinFile(File);
+                throw new IOException("The pinning service stopped answering.");
+            }
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+
+        [Fact]
+        public void AFailedListingIsReportedAndTheNextRefreshStillRuns()
+        {
+            var api = new PinningApi();
+            var file = NewFile("a", 10);
+            var finder = new PinItemsFinder();
+
+            finder.Refresh(new ListingThatFailsAfterOneFile { File = file }, api.OptaneVolumePath);
+            Assert.Throws<AggregateException>(() => finder.WaitForRefresh());
+
+            api.PinFilesDirectories(new[] { file });
+            finder.Refresh(api.GetPinnedFilesDirectories(), api.OptaneVolumePath);
+            finder.WaitForRefresh();
+            Assert.Equal(10, finder.RootItem.GetChildByPath(file, true).Size);
         }
 
         [Fact]

@@ -30,6 +30,17 @@ namespace OptaneUI.Tests
         }
 
         [Fact]
+        public async Task FinishingAfterTheLastSquareOfAGridThatDoesNotDivideOneEvenly()
+        {
+            var progress = new OptaneProgressCtrlViewModel(84, 86, 7, 4, 1000);
+            await progress.StartProgress(CancellationToken.None);
+
+            Assert.Equal(49, progress.TotalNumOfSquares);
+            await progress.FinishProgress();
+            Assert.Equal(1.0, progress.CurrentProgress);
+        }
+
+        [Fact]
         public async Task CancellingStopsTheSquares()
         {
             var progress = new OptaneProgressCtrlViewModel(100, 50, 4, 4, 1000);

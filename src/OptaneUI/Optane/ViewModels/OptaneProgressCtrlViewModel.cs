@@ -208,8 +208,9 @@ namespace OptaneUI.Optane.ViewModels
 
         private void RefreshProgress()
         {
-            // Progress is the fraction of squares drawn; e.g. 15 of 60 gives 0.25.
-            CurrentProgress = 1.0 / TotalNumOfSquares * _numOfSquaresDrawnSoFar;
+            // Progress is the fraction of squares drawn; e.g. 15 of 60 gives 0.25, and the last
+            // square gives exactly 1.
+            CurrentProgress = (double)_numOfSquaresDrawnSoFar / TotalNumOfSquares;
         }
 
         /// <summary>
@@ -236,7 +237,9 @@ namespace OptaneUI.Optane.ViewModels
 
                 Log4NetMediator.Logger.Info($"Time: {newTime:hh.mm.ss.ffffff} First Update progress: Current progresss {CurrentProgress:p}, new progress {newProgressValue:p} , delay {_squarePause.TotalSeconds} in sec");
             }
-            else if (Math.Abs(newProgressValue - _prevUpdateValue.Value) > ONE_PERCENT)
+            // Completion is always taken, however close the last report was, so the bar speeds up.
+            else if (Math.Abs(newProgressValue - _prevUpdateValue.Value) > ONE_PERCENT
+                     || (newProgressValue >= MAX_PROGRESS && _prevUpdateValue.Value < MAX_PROGRESS))
             {
                 var timeElapsedSinceLastUpdate = DateTime.UtcNow - _prevUpdateTime;
                 actualProgressRate = (newProgressValue - _prevUpdateValue.Value) / timeElapsedSinceLastUpdate.TotalSeconds;

@@ -100,7 +100,14 @@ namespace OptaneUI.Pinning.Models
                 return null;
             }
 
-            return IconHandleToImageSource(_windowsIcon.Handle);
+            var imageSource = IconHandleToImageSource(_windowsIcon.Handle);
+            // The image holds its own copy, so a file's icon is released here; the shared folder
+            // icon is kept.
+            if (_windowsIcon != _folderIcon)
+            {
+                _windowsIcon.Dispose();
+            }
+            return imageSource;
         }
 
         // Method that convert a system ICon handle to new WPF imageSource

@@ -24,6 +24,7 @@ namespace OptaneUI.Pinning.Models
         IEnumerator<PinFile> _inputIterator;
         CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         Task[] _tasks = new Task[_NUM_OF_THREADS];        
+        Task _waitingTask;
         int _processedItems = 0;
         int _totalItemCount;
         byte _progressOfRefresh;
@@ -84,9 +85,22 @@ namespace OptaneUI.Pinning.Models
 
             try
             {
-                // Cancel previous task and wait for it to finish.
+                // Cancel previous task and wait for it, and for its waiter, to finish, so the
+                // waiter cannot clear InProgress after this run sets it.
                 _cancellationTokenSource.Cancel();
-                WaitForRefresh();
+                try
+                {
+                    _waitingTask?.Wait();
+                    WaitForRefresh();
+                }
+                catch (AggregateException AE)
+                {
+                    // The previous run's failure was rethrown to whoever waited for that run; it
+                    // does not stop this one.
+                    Log4Net.Logger.Warn("Previous pinned files refresh failed.", AE);
+                }
+                Array.Clear(_tasks, 0, _tasks.Length);
+                _waitingTask = null;
 
                 // Add selected NTFS volume and pinned files.
                 RootItem = new FileSystemItem((NormalizedPath)optaneVolumeName.ToUpper(), PinState.PartiallyPinned, true);
@@ -95,6 +109,7 @@ namespace OptaneUI.Pinning.Models
                 // 1/10 = 10%.
                 _processedItems = 1;
                 _totalItemCount = 1;
+                ProgressOfRefresh = 0;
 
                 if (pinnedFilesCollection != null)
                 {
@@ -161,7 +176,7 @@ namespace OptaneUI.Pinning.Models
                 _tasks[i] = Task.Run(()=> { CrawlingTask(rootNode, cancellationToken); }, cancellationToken);
             }
             // start task to await others.            
-            Task.Run(() => { WaitForRefresh(); } );            
+            _waitingTask = Task.Run(() => { WaitForRefresh(); } );            
         }
 
         private void CrawlingTask(FileSystemItem rootNode, CancellationToken token)
@@ -181,9 +196,8 @@ namespace OptaneUI.Pinning.Models
             lock (_taskLock)
             {
                 _processedItems++;
-                // Integer percentage; the byte cast relies on _processedItems not exceeding
-                // _totalItemCount, which depends on EstimatedCount.
-                ProgressOfRefresh = (byte)((_processedItems * 100) / _totalItemCount);
+                // Integer percentage, held at 100 when there are more items than EstimatedCount.
+                ProgressOfRefresh = (byte)Math.Min(100, (_processedItems * 100) / _totalItemCount);
             }
         }
 

@@ -345,7 +345,7 @@ namespace OptaneUI.Pinning.ViewModels
 
         private async void PinFoldersCommandHandler()
         {
-            var folderDialog = new System.Windows.Forms.FolderBrowserDialog();
+            using var folderDialog = new System.Windows.Forms.FolderBrowserDialog();
             folderDialog.ShowNewFolderButton = false;
             folderDialog.RootFolder = Environment.SpecialFolder.MyComputer;
             if (folderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)

@@ -174,6 +174,11 @@ namespace OptaneUI.Optane.Disabling.ViewModels
                 // The module size is rounded to its expected size, and RAM is cut to whole
                 // gigabytes by the int cast. For example, 16 and 8 produce "24GB: 16GB
                 // <INTEL_OPTANE> + 8GB RAM".
+                if (Model.FastDisk == null)
+                {
+                    return String.Empty;
+                }
+
                 var totalOptaneSizeInGB = OptaneModuleSizeMapping.RoundSizeToExpectedSize(Model.FastDisk.TotalSizeInBytes);
 
                 var installedRAMSizeInGB = (int)DataSizeConverter.Bytes(Model.InstalledPhysicalMemory).ToGBytes(0);

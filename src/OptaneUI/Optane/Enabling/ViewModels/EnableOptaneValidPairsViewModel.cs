@@ -37,16 +37,13 @@ namespace OptaneUI.Optane.Enabling.ViewModels
     {
       this.Model = model;
 
-      // The first fill runs before the handlers are attached, so the lists are filled even if the
+      // The first fill runs before DisksChanged is attached, so the lists are filled even if the
       // disk set never changes.
       this.RefreshData(this, EventArgs.Empty);
 
       // DisksChanged may be raised off the UI thread, and RefreshData marshals each refresh back
       // to it through the dispatcher.
       this.Model.DisksChanged += this.RefreshData;
-      // Changing the selected cache module re-filters the data drive list, so the second list only
-      // ever offers partners of the current first choice.
-      this.ValidOptaneDrives.View.CurrentChanged += this.UpdatedDataDrivesViewSource;
 
       this.EnableOptaneCommand = new RelayCommand(this.EnableOptane);
     }
@@ -94,10 +91,13 @@ namespace OptaneUI.Optane.Enabling.ViewModels
     /// </summary>
     private void EnableOptane()
     {
-      // If either view has no current item, the cast yields null and reading Id throws, so this
-      // must only run after both lists have a selection.
-      var optaneDriveId = (this.ValidOptaneDrives?.View.CurrentItem as Disk).Id;
-      var dataDriveId = (this.ValidDataDrives?.View.CurrentItem as Disk).Id;
+      // With no valid pair, or no selection in either list, there is nothing to enable.
+      var optaneDriveId = (this.ValidOptaneDrives?.View?.CurrentItem as Disk)?.Id;
+      var dataDriveId = (this.ValidDataDrives?.View?.CurrentItem as Disk)?.Id;
+      if (optaneDriveId == null || dataDriveId == null)
+      {
+        return;
+      }
       this.Model.PrepareEnabling(optaneDriveId, dataDriveId);
     }
 
@@ -135,6 +135,9 @@ namespace OptaneUI.Optane.Enabling.ViewModels
                                              .Select(dp => dp.FastDisk)
                                              .Distinct();
       this.ValidOptaneDrives.View.MoveCurrentToFirst();
+      // Each new source brings a new view. Changing the selected cache module re-filters the data
+      // drive list, so the second list only ever offers partners of the current first choice.
+      this.ValidOptaneDrives.View.CurrentChanged += this.UpdatedDataDrivesViewSource;
     }
 
     /// <summary>
@@ -144,8 +147,7 @@ namespace OptaneUI.Optane.Enabling.ViewModels
     /// <param name="args"> The <see cref="EventArgs"/> instance containing the event data. </param>
     private void UpdatedDataDrivesViewSource(object sender, EventArgs args)
     {
-      // When no valid pair exists this is null, and the data drive list keeps whatever source it
-      // had before.
+      // When no valid pair exists this is null, and the data drive list is emptied.
       Disk optaneSelected = this.ValidOptaneDrives.View.CurrentItem as Disk;
 
       if (optaneSelected != null)
@@ -153,6 +155,10 @@ namespace OptaneUI.Optane.Enabling.ViewModels
         this.ValidDataDrives.Source = this.DiskPairsCollection.Where(dp => dp.IsValid && dp.FastDisk.Id == optaneSelected.Id)
                                           .Select(dp => dp.SlowDisk);
         this.ValidDataDrives.View.MoveCurrentToFirst();
+      }
+      else
+      {
+        this.ValidDataDrives.Source = Enumerable.Empty<Disk>();
       }
     }
     #endregion
