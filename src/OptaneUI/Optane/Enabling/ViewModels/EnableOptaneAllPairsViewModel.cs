@@ -15,12 +15,12 @@ namespace OptaneUI.Optane.Enabling.ViewModels
 
         public EnableOptaneValidPairsViewModel ValidPairsViewModel { get; private set; }
 
-        public EnableOptaneAllPairsViewModel(ObservableCollection<DiskPair> diskPairCollectionl, IOptaneModel model) : base(diskPairCollectionl)
+        public EnableOptaneAllPairsViewModel(ObservableCollection<DiskPair> diskPairCollection, IOptaneModel model) : base(diskPairCollection)
         {
             // Both children get the same collection instance, so a refresh reaches each without
             // rewiring.
-            this.InvalidPairsViewModel = new EnableOptaneInvalidPairsViewModel(diskPairCollectionl);
-            this.ValidPairsViewModel = new EnableOptaneValidPairsViewModel(diskPairCollectionl, model);
+            this.InvalidPairsViewModel = new EnableOptaneInvalidPairsViewModel(diskPairCollection);
+            this.ValidPairsViewModel = new EnableOptaneValidPairsViewModel(diskPairCollection, model);
         }
     }
 }
