@@ -69,22 +69,22 @@ namespace OptaneUI.Optane.Disabling.ViewModels
         {
             get
             {
-                var volume = Model.FastDisk;
-                var fastDisk = Model.SlowDisk;
+                var fastDisk = Model.FastDisk;
+                var slowDisk = Model.SlowDisk;
                 // Returns null when either disk is missing, so the binding shows nothing instead
                 // of a partial configuration line.
-                if (volume == null || fastDisk == null)
+                if (fastDisk == null || slowDisk == null)
                 {
                     return null;
                 }
 
                 // The "0.#" format keeps at most one decimal, so 27.34 shows as "27.3 GB" and 16.0
                 // as "16 GB".
-                var optaneSize = $"= {OptaneModuleSizeMapping.ConvertDiskSizeToGB(fastDisk.TotalSizeInBytes):0.#} GB";
+                var optaneSize = $"= {OptaneModuleSizeMapping.ConvertDiskSizeToGB(slowDisk.TotalSizeInBytes):0.#} GB";
 
                 //Compose the configuration message
-                var configurationMessage = $"{volume} = {OptaneModuleSizeMapping.ConvertDiskSizeToGB(volume.TotalSizeInBytes):0.#} GB";
-                var driveCapacityMessage = $"{fastDisk} = {OptaneModuleSizeMapping.ConvertDiskSizeToGB(fastDisk.TotalSizeInBytes):0.#} GB";
+                var configurationMessage = $"{fastDisk} = {OptaneModuleSizeMapping.ConvertDiskSizeToGB(fastDisk.TotalSizeInBytes):0.#} GB";
+                var driveCapacityMessage = $"{slowDisk} = {OptaneModuleSizeMapping.ConvertDiskSizeToGB(slowDisk.TotalSizeInBytes):0.#} GB";
 
                 // The resource string takes three arguments in this order: the size line, the
                 // first disk line, then the second disk line.
@@ -216,7 +216,7 @@ namespace OptaneUI.Optane.Disabling.ViewModels
                     case StorageCommon.NgsaVolumeConcatStateDomain.Concatenated:
                         return Resources.SMART_EVENT_SLOW_WARNING;
                     case StorageCommon.NgsaVolumeConcatStateDomain.DegradedConcatenated:
-                        return string.Format(Resources.SMART_EVENT_FAST_WARNING);
+                        return Resources.SMART_EVENT_FAST_WARNING;
                     default:
                         return null;
                 }
@@ -312,8 +312,7 @@ namespace OptaneUI.Optane.Disabling.ViewModels
         /// </summary>
         private async void DisableOptane()
         {
-            var disablingTask = Model.DisableOptane();
-            await disablingTask;
+            await Model.DisableOptane();
         }
         #endregion Command Handling
     }
