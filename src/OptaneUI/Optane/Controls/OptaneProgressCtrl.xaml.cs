@@ -40,7 +40,7 @@ namespace OptaneUI.Optane.Controls
         /// <summary>
         /// One source is shared by every Start call, and CancelProgress cancels it.
         /// </summary>
-        CancellationTokenSource _cancellationToken = new CancellationTokenSource();
+        CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         TimeSpan _finishAnimationDuration = TimeSpan.FromMilliseconds(2000);
         /// <summary>
         /// Indexed [column, row]. AddSquare fills it and FinishOffAnimations reads it.
@@ -96,7 +96,7 @@ namespace OptaneUI.Optane.Controls
         public async Task Start()
         {
             _viewModel.SetProgressRate(GetProgressRate());
-            _viewModel.StartProgress(_cancellationToken.Token);
+            _viewModel.StartProgress(_cancellationTokenSource.Token);
         }
 
         public void OnProgressChanged(object sender, EventArgs e)
@@ -111,7 +111,7 @@ namespace OptaneUI.Optane.Controls
         {
             // The handler is removed before cancelling, so no squares are added afterwards.
             _viewModel.ProgressChanged -= OnProgressChanged;
-            _cancellationToken.Cancel();
+            _cancellationTokenSource.Cancel();
             Log4NetMediator.Logger.Info("Cancelled token for progress controll");
         }
 
@@ -173,38 +173,38 @@ namespace OptaneUI.Optane.Controls
             rectangle.Opacity = 0.4;
             rectangle.RenderTransformOrigin = _squareTransformOrgin;
 
-            ScaleTransform myScaleTransform = new ScaleTransform(1, 1);
-            rectangle.RenderTransform = myScaleTransform;
+            ScaleTransform scaleTransform = new ScaleTransform(1, 1);
+            rectangle.RenderTransform = scaleTransform;
             rectangle.Fill = _progressSquareColor;
 
-            DoubleAnimation myDoubleAnimation1 = new DoubleAnimation()
+            DoubleAnimation scaleXAnimation = new DoubleAnimation()
             {
                 To = _viewModel.MaxSquareSize / _viewModel.MinSquareSize,
                 Duration = squareViewModel.DrawingSpeed,
             };
 
-            Storyboard.SetTarget(myDoubleAnimation1, rectangle);
-            Storyboard.SetTargetProperty(myDoubleAnimation1, new PropertyPath("RenderTransform.ScaleX"));
+            Storyboard.SetTarget(scaleXAnimation, rectangle);
+            Storyboard.SetTargetProperty(scaleXAnimation, new PropertyPath("RenderTransform.ScaleX"));
 
-            DoubleAnimation myDoubleAnimation2 = new DoubleAnimation()
+            DoubleAnimation scaleYAnimation = new DoubleAnimation()
             {
                 To = _viewModel.MaxSquareSize  / _viewModel.MinSquareSize,
                 Duration = squareViewModel.DrawingSpeed,
             };
 
-            Storyboard.SetTarget(myDoubleAnimation2, rectangle);
-            Storyboard.SetTargetProperty(myDoubleAnimation2, new PropertyPath("RenderTransform.ScaleY"));
+            Storyboard.SetTarget(scaleYAnimation, rectangle);
+            Storyboard.SetTargetProperty(scaleYAnimation, new PropertyPath("RenderTransform.ScaleY"));
 
-            Storyboard myStoryboard = new Storyboard();
-            myStoryboard.Children.Add(myDoubleAnimation2);
-            myStoryboard.Children.Add(myDoubleAnimation1);
-            myStoryboard.BeginTime = squareViewModel.AnimationDelay;
+            Storyboard storyboard = new Storyboard();
+            storyboard.Children.Add(scaleYAnimation);
+            storyboard.Children.Add(scaleXAnimation);
+            storyboard.BeginTime = squareViewModel.AnimationDelay;
 
             // The storyboard starts only once the rectangle is loaded into the visual tree. The
             // handler is attached before the rectangle is added to the canvas.
             rectangle.Loaded += ((sender, args) =>
             {
-                myStoryboard.Begin(this, true);
+                storyboard.Begin(this, true);
             });
 
             ProgressCanvas.Children.Add(rectangle);
@@ -213,9 +213,9 @@ namespace OptaneUI.Optane.Controls
             {
                 Rectangle = rectangle,
                 SquareViewModel = squareViewModel,
-                Storyboard = myStoryboard,
-                XAnimation = myDoubleAnimation1,
-                YAnimation = myDoubleAnimation2
+                Storyboard = storyboard,
+                XAnimation = scaleXAnimation,
+                YAnimation = scaleYAnimation
             };
 
             Canvas.SetTop(rectangle, squareViewModel.Top);
@@ -252,12 +252,12 @@ namespace OptaneUI.Optane.Controls
             }
             catch (Exception ex)
             {
-                // Any failure falls back to .01, the same as the large-disk rate.
+                // Any failure falls back to the large-disk rate.
                 Log4NetMediator.Logger.Error("Error in GetProgressRate", ex);
-                return .01;
+                return _largeOptaneDiskProgressRate;
             }
         }
-    }
 
-    #endregion Public Methods
+        #endregion Public Methods
+    }
 }

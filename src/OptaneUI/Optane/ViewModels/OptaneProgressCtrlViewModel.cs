@@ -113,7 +113,7 @@ namespace OptaneUI.Optane.ViewModels
                 // Drawing time is scaled so the indicative columns span one percent of the rate;
                 // e.g. rate 0.01, 8 columns over 4 indicative gives 0.01 / 0.01 / 2 * 100 = 50
                 // seconds.
-                var onePercentTimeSec = ONE_PERCENT / ProgressRate / ((double)NumOfColumns / (double)NumOfIndicativeColumns) * 100;
+                var onePercentTimeSec = ONE_PERCENT / ProgressRate / ((double)NumOfColumns / NumOfIndicativeColumns) * 100;
                 _squareDrawingSpeed = TimeSpan.FromSeconds(Math.Max(onePercentTimeSec, ONE_PERCENT));
                 // Random animation delays range from the minimum up to 1.5 times the drawing time,
                 // but never below the minimum.
