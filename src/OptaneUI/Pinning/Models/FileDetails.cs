@@ -133,7 +133,7 @@ namespace OptaneUI.Pinning.Models
             var flags = ShGetFileInfoFlags.ShgfiIcon              |
                         ShGetFileInfoFlags.ShgfiLargeicon;
 
-            IntPtr hImgSmall = SHGetFileInfo(
+            IntPtr result = SHGetFileInfo(
                                              path,
                                              0,
                                              ref shInfo,
@@ -141,15 +141,14 @@ namespace OptaneUI.Pinning.Models
                                              flags);
 
             // Check result
-            if (hImgSmall == IntPtr.Zero)
+            if (result == IntPtr.Zero)
             {
                 Log4NetMediator.Logger.Warn($"Cant get icon for file: {path}. SHGetFileInfo returned 0.");
                 return null;
             }
 
             // Finally, convert the handle to System Drawing image in order to get icon from it
-            System.Drawing.Icon shellIcon = System.Drawing.Icon.FromHandle(shInfo.hIcon);
-            return shellIcon;
+            return System.Drawing.Icon.FromHandle(shInfo.hIcon);
         }
     }
 }

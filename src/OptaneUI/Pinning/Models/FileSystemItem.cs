@@ -198,7 +198,7 @@ namespace OptaneUI.Pinning.Models
         }
         #endregion
 
-        #region Part of PublicMethods
+        #region Helpers
         private void AppendChildItem(FileSystemItem item)
         {                        
             var skipAdding = true;

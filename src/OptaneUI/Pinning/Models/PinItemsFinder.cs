@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Intel.Optane.Pinning;
-using Utils;
 using Log4Net = Utils.Logging.Log4NetMediator;
 
 namespace OptaneUI.Pinning.Models
@@ -103,7 +102,7 @@ namespace OptaneUI.Pinning.Models
                 _waitingTask = null;
 
                 // Add selected NTFS volume and pinned files.
-                RootItem = new FileSystemItem((NormalizedPath)optaneVolumeName.ToUpper(), PinState.PartiallyPinned, true);
+                RootItem = new FileSystemItem(optaneVolumeName.ToUpper(), PinState.PartiallyPinned, true);
                 // The root volume counts as one processed item, so progress starts above 0 and
                 // reaches 100 when all EstimatedCount items are done, for example 9 items gives
                 // 1/10 = 10%.
@@ -186,7 +185,7 @@ namespace OptaneUI.Pinning.Models
             for (var currentItem = GetItemToProcess(); currentItem != null; currentItem = GetItemToProcess())
             {
                 token.ThrowIfCancellationRequested();
-                rootNode.AddNewItem((NormalizedPath)currentItem.Name);
+                rootNode.AddNewItem(currentItem.Name);
                 IncreaseProgress();
             }
         }

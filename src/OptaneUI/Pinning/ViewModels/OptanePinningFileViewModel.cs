@@ -419,7 +419,7 @@ namespace OptaneUI.Pinning.ViewModels
             try
             {
                 // take snapshot of the items we wish to unpin
-                unpinnedItems = new List<string>(items.Select(x => x.FullPath).ToList());
+                unpinnedItems = new List<string>(items.Select(x => x.FullPath));
                 foreach (var item in items)
                 {
                     if (item.IsDirectory)
