@@ -38,10 +38,10 @@ namespace OptaneTrayIcon
                 {
                     // This callback uses MainWindow, so it is marshalled onto the UI thread
                     // through the Dispatcher.
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         (MainWindow as IDraggableNotClosableWindow)?.ShowOnTop();
-                    }));
+                    });
                 }))
             {
                 // A second instance quits before the tray icon is created.

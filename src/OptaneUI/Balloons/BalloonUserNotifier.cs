@@ -29,7 +29,7 @@ namespace OptaneUI.Balloons
             OptaneModel.Instance.StatusChanged += StatusChanged;
         }
 
-        private void OnMouseClick(object s, System.Windows.Input.MouseButtonEventArgs a)
+        private void OnMouseClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Closing first means a click both dismisses the balloon and releases its icon before
             // listeners react.

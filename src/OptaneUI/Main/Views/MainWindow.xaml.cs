@@ -46,9 +46,9 @@ namespace OptaneUI.Main.Views
         private bool CanBeClosed()
         {
             var viewModel = DataContext as MainViewModel;
-            var bOptaneTabActive = viewModel != null;
-            var bIsClosingBlocked = viewModel?.OptaneVm?.IsClosingBlocked == true;
-            return !bOptaneTabActive || !bIsClosingBlocked;
+            var hasMainViewModel = viewModel != null;
+            var isClosingBlocked = viewModel?.OptaneVm?.IsClosingBlocked == true;
+            return !hasMainViewModel || !isClosingBlocked;
         }
 
         private void CloseExecuted(object sender, ExecutedRoutedEventArgs e)

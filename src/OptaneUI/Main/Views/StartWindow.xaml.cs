@@ -22,10 +22,10 @@ namespace OptaneUI.Main.Views
         {
             base.OnInitialized(e);
 
-            Closing += MainWindow_OnClosing;
+            Closing += StartWindow_OnClosing;
         }
 
-        protected void MainWindow_OnClosing(object sender, CancelEventArgs e)
+        protected void StartWindow_OnClosing(object sender, CancelEventArgs e)
         {
             // Closing the start window ends the application unless the application itself is
             // closing it, for example to switch windows.
