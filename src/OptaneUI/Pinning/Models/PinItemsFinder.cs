@@ -92,11 +92,11 @@ namespace OptaneUI.Pinning.Models
                     _waitingTask?.Wait();
                     WaitForRefresh();
                 }
-                catch (AggregateException AE)
+                catch (AggregateException ex)
                 {
                     // The previous run's failure was rethrown to whoever waited for that run; it
                     // does not stop this one.
-                    Log4Net.Logger.Warn("Previous pinned files refresh failed.", AE);
+                    Log4Net.Logger.Warn("Previous pinned files refresh failed.", ex);
                 }
                 Array.Clear(_tasks, 0, _tasks.Length);
                 _waitingTask = null;
@@ -138,9 +138,9 @@ namespace OptaneUI.Pinning.Models
                     .ToArray()
                     );
             }
-            catch (AggregateException AE)
+            catch (AggregateException ex)
             {
-                if (AE.InnerExceptions.Any(x => x is OperationCanceledException))
+                if (ex.InnerExceptions.Any(x => x is OperationCanceledException))
                 {
                     Log4Net.Logger.Warn("Pinned files refresh was cancelled.");
                 }                    
